@@ -1,0 +1,48 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace HSystem
+{
+    /// <summary>
+    /// A blank form with only designer setup and an empty Load handler.
+    /// </summary>
+    public class testFrm : Form
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        public testFrm()
+        {
+            InitializeComponent();
+        }
+
+        private void testFrm_Load(object sender, EventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Disposes designer components before the base form.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.SuspendLayout();
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(977, 612);
+            this.Name = "testFrm";
+            this.Text = "testFrm";
+            this.Load += new System.EventHandler(this.testFrm_Load);
+            this.ResumeLayout(false);
+        }
+    }
+}

@@ -1,0 +1,326 @@
+namespace HelpSystem
+{
+	using System;
+	using System.Drawing;
+	using System.Windows.Forms;
+	using System.IO;
+	using System.Net;
+	using System.Xml;
+	using Word = Microsoft.Office.Interop.Word;
+
+
+	public sealed class HtmlConvertor
+	{
+		bool par;
+		string fileName;
+		string TopicName;
+		string CssFileName;
+		string htmlStr;
+		string topic;
+		bool opend;
+		int ImageIndexz;
+		string PathFiles;
+
+		public string FileDocumentPath
+		{
+			get
+			{
+				return PathFiles;
+			}
+			set
+			{
+				PathFiles=value;
+			}
+		}
+		public string CssFile
+		{
+			get
+			{
+				return CssFileName;
+			}
+			set
+			{
+				CssFileName=value;
+			}
+		}
+
+		private void hWriter( string Name,string level, string val)
+		{
+			string docStart="<html> <head> <title>"+WebUtility.HtmlEncode(Name)+"</title>";
+			string Cssref="";
+
+			if(CssFileName!=null)
+			{
+				string newCssFilePath=CssFileName+".css";
+				Cssref="<link href=\""+newCssFilePath+"\" rel=\""+"stylesheet"+"\" type=\"text/css\">";
+			}
+			string charSetSpecification="<meta http-equiv=\"Content-Type\" content=\"text/html; charset=UTF-8\">";
+
+			docStart=docStart+" "+Cssref;
+			docStart=docStart+" </title>"+charSetSpecification+" </head>";
+
+			docStart=docStart+"  <body> "+val;
+
+			docStart+="  </body></html>";
+			string filePathzz=FileDocumentPath+"\\"+level+".html";
+			string baseFull=Path.GetFullPath(FileDocumentPath+"\\");
+			string targetFull=Path.GetFullPath(filePathzz);
+			// Rejects a Level that resolves outside the document folder, for example one
+			// containing "..\", before any file is created.
+			if(!targetFull.StartsWith(baseFull,StringComparison.OrdinalIgnoreCase))
+			{
+				throw new InvalidDataException("Topic level \""+level+"\" does not name a file inside the document folder.");
+			}
+			// CreateNew throws if the file already exists, so two topics with the same Level, or a
+			// second run into the same folder, stop the conversion.
+			FileStream myFilez = new FileStream(filePathzz,FileMode.CreateNew);
+			StreamWriter st = new StreamWriter(myFilez);
+
+			st.Write(docStart);
+			st.Close();
+			myFilez.Close();
+		}
+
+		private string STag(string format)
+		{
+			string TagOpen="";
+			string[] arrayString=format.Split(',');
+			for(int i=0;i<arrayString.Length;i++)
+			{
+				if(arrayString[i]=="Bold")
+				{
+					TagOpen+="<b>";
+				}
+				if(arrayString[i]=="Italic")
+				{
+					TagOpen+="<i>";
+				}
+				if(arrayString[i]=="UnderLine")
+				{
+					TagOpen+="<u>";
+				}
+			}
+			return TagOpen;
+		}
+
+		private string ETag(string format)
+		{
+			string TagClose="";
+			string[] arrayString=format.Split(',');
+			// Walks the format list backwards so closing tags mirror the opening order:
+			// "Bold,Italic" opens "<b><i>" and closes "</i></b>".
+			for(int i=arrayString.Length-1;i>-1;i--)
+			{
+				if(arrayString[i]=="Bold")		  
+				{
+					TagClose+="</b>";
+				}
+				if(arrayString[i]=="Italic")		  
+				{
+					TagClose+="</i>";
+				}
+				if(arrayString[i]=="UnderLine")		  
+				{
+					TagClose+="</u>";
+				}
+			}
+			return TagClose;
+
+		}
+		private void TextNode(XmlNode tNode)
+		{
+			// Every Text element must carry a Format attribute, even an empty one; otherwise this
+			// line throws.
+			string xx=tNode.Attributes["Format"].Value.ToString();
+			if(xx!="")
+			{
+				htmlStr+=STag(xx);
+				htmlStr=htmlStr+" "+WebUtility.HtmlEncode(tNode.InnerText.ToString());
+				htmlStr=htmlStr+""+ETag(xx);
+			}
+			else
+			{
+				htmlStr=htmlStr+" "+WebUtility.HtmlEncode(tNode.InnerText.ToString());
+			}
+		}
+
+		private void ListHtml(XmlNode fNode,XmlNode secondNode,bool isLast)
+		{
+			XmlNodeList childNodeList;
+			if(opend==false)
+			{
+				htmlStr+="<ul>";
+				opend=true;
+			}
+			// A list item followed by a non-list sibling, or the last child, closes the open list
+			// and clears opend so the next list starts a new "<ul>".
+			if(secondNode.Name !="List" || isLast==true)
+			{
+				htmlStr+=" <li>";
+				if(fNode.HasChildNodes==true)
+				{
+					childNodeList=fNode.ChildNodes;
+					listNodes(childNodeList);
+				}
+				htmlStr+=" </li>";
+				htmlStr+="</ul>";
+				opend=false;
+			}
+			else
+			{
+				string vlevel=fNode.Attributes["ListLevel"].Value.ToString();
+				string iLevel=secondNode.Attributes["ListLevel"].Value.ToString();
+
+				// ListLevel must be a whole number within Int16 range, or the conversion throws.
+				int level=Convert.ToInt16(vlevel);
+				int slevel=Convert.ToInt16(iLevel);
+
+				htmlStr+=" <li>";
+				if(fNode.HasChildNodes==true)
+				{
+					childNodeList=fNode.ChildNodes;
+					listNodes(childNodeList);
+				}
+
+				htmlStr+=" </li>";
+
+				if(level<slevel)
+				{
+					htmlStr+="<ul>";
+				}
+				else if(level>slevel)
+				{
+					// One list is closed per level stepped back. Going from level 3 to level 1
+					// emits two "</ul>".
+					while(level>slevel)
+					{
+						htmlStr+="</ul>";
+						level--;
+					}
+				}
+				if(secondNode.Name !="List" || isLast==true)
+				{
+					htmlStr+="</ul>";
+					opend=false;
+				}
+			}
+		}
+
+		private void listNodes(XmlNodeList nList)
+		{
+			for(int i=0;i<nList.Count;i++)
+			{
+				if(nList[i].Name=="Text")
+				{
+					TextNode(nList[i]);
+				}
+				if(nList[i].Name=="Image")
+				{
+					ImageNode(nList[i]);
+				}
+				if(nList[i].Name=="List")
+				{
+					if(i+1>=nList.Count)
+					{
+						ListHtml(nList[i],nList[i],true);
+							
+					}
+					else
+					{
+						ListHtml(nList[i],nList[i],false);
+					}
+				}
+				if(nList[i].HasChildNodes==true)
+				{
+					listNodes(nList[i].ChildNodes);
+				}
+			}
+		}
+
+		private void ImageNode(XmlNode iNode)
+		{
+			string xx=iNode.Attributes["src"].Value.ToString();
+			// The image file name is built from src: src "3" gives FileDocumentPath\Image3.jpeg.
+			htmlStr=htmlStr+"  <img src=\""+WebUtility.HtmlEncode(FileDocumentPath+"\\Image"+xx+".jpeg")+"\" />";
+			htmlStr+="<br>";
+			ImageIndexz++;
+		}
+
+		public void HtmlConvertorFunction()
+		{
+			// The export is always read from Document.xml inside FileDocumentPath.
+			string fPath=FileDocumentPath+"\\"+"Document.xml"; 
+			XmlDocument myDoc = new XmlDocument();
+			myDoc.Load(fPath);
+			XmlNodeList tNodeList = myDoc.GetElementsByTagName("Topic");
+			for( int ww=0;ww<tNodeList.Count;ww++)
+			{
+				// List state is reset per topic so a list left open in one page does not affect
+				// the next.
+				opend=false;
+				ImageIndexz=0;
+				fileName=tNodeList[ww].Attributes["Level"].Value.ToString();
+				TopicName=tNodeList[ww].Attributes["Name"].Value.ToString();
+				// Heading size follows the number of dot-separated parts in Level: "2" gives h1,
+				// "2.1" gives h2, and "2.1.4" or deeper gives h3.
+				string[] levelArray=fileName.Split('.');
+				string a,b;
+				if(levelArray.Length==1)
+				{
+					a = "<h1>";
+					b = "</h1>";
+				}
+				else if(levelArray.Length==2)
+				{
+					a="<h2>";
+					b="</h2>";
+				}
+				else
+				{
+					a="<h3>";
+					b="</h3>";
+				}
+				htmlStr=a+" "+WebUtility.HtmlEncode(TopicName)+" "+b;
+				if(tNodeList[ww].HasChildNodes==true)
+				{
+					XmlNodeList childNodeList=tNodeList[ww].ChildNodes;
+					for(int z=0;z<childNodeList.Count;z++)
+					{
+						if(childNodeList[z].Name=="Paragraph")
+						{
+							htmlStr+="<p>";
+							par=true;
+							if(childNodeList[z].HasChildNodes==true)
+							{
+								listNodes(childNodeList[z].ChildNodes);
+							}
+							htmlStr+="</p>";
+						}
+						if(childNodeList[z].Name=="Image")
+						{
+							ImageNode(childNodeList[z]);
+						}
+						if(childNodeList[z].Name=="List")
+						{
+							// The following sibling is passed so ListHtml can compare list levels;
+							// the last child is passed as its own successor with isLast set.
+							if(z+1>childNodeList.Count-1)
+							{
+								ListHtml(childNodeList[z],childNodeList[z],true);
+							
+							}
+							else
+							{
+								ListHtml(childNodeList[z],childNodeList[z+1],false);
+							}
+						}
+					}
+				}
+				hWriter(TopicName,fileName,htmlStr);
+				htmlStr="";
+				topic="";
+				ImageIndexz=0;
+			}
+		}
+	}
+}

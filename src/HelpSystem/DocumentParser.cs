@@ -22,10 +22,8 @@ namespace HelpSystem
         /// </summary>
         public String getPath()
         {
-            string userName = Environment.UserName;
-            string driverName = Environment.SystemDirectory.Substring(0, 1);
-            // The drive letter is the first character of the system directory.
-            path = driverName + ":\\Documents and Settings\\" + userName + "\\My Documents\\HelpSystemProject";
+            // The user's My Documents folder, e.g. Documents and Settings\<user>\My Documents.
+            path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "\\HelpSystemProject";
             path = path + "\\" + ProjectName;
             return path;
         }
@@ -306,11 +304,10 @@ namespace HelpSystem
                                                     break;
                                                 }
                                             }
-                                            checkNode--;
-                                            Writer.WriteValue(textStr);
-                                            Writer.WriteEndElement();
-
                                         }
+                                        checkNode--;
+                                        Writer.WriteValue(textStr);
+                                        Writer.WriteEndElement();
                                     }
 
 

@@ -1,0 +1,3 @@
+public partial class Header : System.Web.UI.Page
+{
+}

@@ -1,0 +1,3 @@
+public partial class TOC : System.Web.UI.Page
+{
+}

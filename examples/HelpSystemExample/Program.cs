@@ -14,12 +14,12 @@ namespace HelpSystemExample
             DocumentParser parser = new DocumentParser(args[1]);
             parser.DocumentFilePath = args[0];
             parser.OpenDocument();
-            parser.getPath();
+            string projectFolder = parser.getPath();
             parser.createrFiles();
             parser.ParsToXml();
 
             HtmlConvertor convertor = new HtmlConvertor();
-            convertor.FileDocumentPath = parser.getPath() + "\\HelpSystem";
+            convertor.FileDocumentPath = projectFolder + "\\HelpSystem";
             convertor.HtmlConvertorFunction();
             Console.WriteLine(convertor.FileDocumentPath);
         }

@@ -224,13 +224,16 @@ namespace HelpSystem
                             // which is the only route used here to get image pixels.
                             wordApplication.Selection.CopyAsPicture();
                             IDataObject data = Clipboard.GetDataObject();
-                            System.Drawing.Bitmap bm = new Bitmap((Bitmap)data.GetData("Bitmap", true));
+                            Bitmap clipboardBitmap = (Bitmap)data.GetData("Bitmap", true);
+                            System.Drawing.Bitmap bm = new Bitmap(clipboardBitmap);
+                            clipboardBitmap.Dispose();
 
                             string name;
                             name = "Image" + numerateName + imageNo;
                             string path2 = path + "\\HelpSystem\\" + name + ".Jpeg";
 
                             bm.Save(path2, System.Drawing.Imaging.ImageFormat.Jpeg);
+                            bm.Dispose();
 
 
                             FileStream fs;
@@ -423,7 +426,8 @@ namespace HelpSystem
 
 
 
-                else if (p[i].Style.NameLocal.StartsWith("TOC "))
+                // The TOC Heading style titles the table and is no entry.
+                else if (p[i].Style.NameLocal.StartsWith("TOC ") && p[i].Style.NameLocal != "TOC Heading")
                 {
 
 
@@ -436,9 +440,11 @@ namespace HelpSystem
                     // The TOC style number gives the entry depth, e.g. "TOC 2" gives "2".
                     string bookMarkName = myNodeName.Substring(4);
 
-                    // Entry text is split on tabs into number, title and page, so each entry needs
-                    // two tabs.
+                    // Entry text is split on tabs into number, title and page; an entry with no
+                    // number has one tab and gets an empty number.
                     string[] str = content.Split('\t');
+                    if (str.Length == 2)
+                        str = new string[] { "", str[0], str[1] };
                     str[0] = str[0].TrimEnd('.');
 
 
@@ -473,8 +479,8 @@ namespace HelpSystem
 
                         }
 
-                        // Next entry one deeper: the entry stays open and endElementNo counts it.
-                        if (Convert.ToInt16(nextBookMarkName) - Convert.ToInt16(bookMarkName) == 1)
+                        // Next entry deeper: the entry stays open and endElementNo counts it.
+                        if (Convert.ToInt16(nextBookMarkName) - Convert.ToInt16(bookMarkName) >= 1)
                         {
                             tocWriter.WriteStartElement("Topic");
                             tocWriter.WriteAttributeString("level", str[0]);
@@ -483,8 +489,8 @@ namespace HelpSystem
                             endElementNo = endElementNo + 1;
                         }
 
-                        // Shallower next entry: close open parents down to one, and all of them
-                        // when returning to depth 1.
+                        // Shallower next entry: close one open parent per level stepped back, and
+                        // all of them when returning to depth 1.
                         if (Convert.ToInt16(nextBookMarkName) - Convert.ToInt16(bookMarkName) < 0)
                         {
 
@@ -494,10 +500,12 @@ namespace HelpSystem
                             tocWriter.WriteAttributeString("page", str[2]);
                             tocWriter.WriteEndElement();
 
-                            while (endElementNo > 1)
+                            int stepBack = Convert.ToInt16(bookMarkName) - Convert.ToInt16(nextBookMarkName);
+                            while (endElementNo > 0 && stepBack > 0)
                             {
                                 tocWriter.WriteEndElement();
                                 endElementNo = endElementNo - 1;
+                                stepBack = stepBack - 1;
 
                             }
                             if (nextBookMarkName == "1")

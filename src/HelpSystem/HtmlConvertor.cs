@@ -153,7 +153,8 @@ namespace HelpSystem
 				opend=true;
 			}
 			// A list item followed by a non-list sibling, or the last child, closes the open list
-			// and clears opend so the next list starts a new "<ul>".
+			// and every list nested under it, one per level, and clears opend so the next list
+			// starts a new "<ul>".
 			if(secondNode.Name !="List" || isLast==true)
 			{
 				htmlStr+=" <li>";
@@ -163,7 +164,10 @@ namespace HelpSystem
 					listNodes(childNodeList);
 				}
 				htmlStr+=" </li>";
-				htmlStr+="</ul>";
+				for(int open=Convert.ToInt16(fNode.Attributes["ListLevel"].Value);open>0;open--)
+				{
+					htmlStr+="</ul>";
+				}
 				opend=false;
 			}
 			else
@@ -227,10 +231,11 @@ namespace HelpSystem
 					}
 					else
 					{
-						ListHtml(nList[i],nList[i],false);
+						ListHtml(nList[i],nList[i+1],false);
 					}
 				}
-				if(nList[i].HasChildNodes==true)
+				// ListHtml has already written a list's children.
+				if(nList[i].Name!="List" && nList[i].HasChildNodes==true)
 				{
 					listNodes(nList[i].ChildNodes);
 				}
@@ -240,8 +245,8 @@ namespace HelpSystem
 		private void ImageNode(XmlNode iNode)
 		{
 			string xx=iNode.Attributes["src"].Value.ToString();
-			// The image file name is built from src: src "3" gives FileDocumentPath\Image3.jpeg.
-			htmlStr=htmlStr+"  <img src=\""+WebUtility.HtmlEncode(FileDocumentPath+"\\Image"+xx+".jpeg")+"\" />";
+			// The image file name is built from src and read beside the page: src "3" gives Image3.jpeg.
+			htmlStr=htmlStr+"  <img src=\""+WebUtility.HtmlEncode("Image"+xx+".jpeg")+"\" />";
 			htmlStr+="<br>";
 			ImageIndexz++;
 		}

@@ -47,9 +47,12 @@ namespace HelpSystem.Tests
 
             XmlDocument toc = new XmlDocument();
             toc.Load(Path.Combine(folder, "TableOfContent.xml"));
-            Assert.Equal("1 Introduction 1|1.1 Scope 1|2 Usage 2",
+            // The TOC Heading is no entry, an entry with no number has an empty level, an entry followed by
+            // one two levels deeper is kept, and stepping back from depth 4 to 3 closes one parent.
+            Assert.Equal("1 Introduction 1|1.1 Scope 1|1.1.1 Goals 1|1.1.1.1 Detail 1|1.1.2 Limits 1|2 Usage 2|2.1.1 Steps 2| Glossary 3",
                 Runs(toc, "//Topic", t => t.GetAttribute("level") + " " + t.GetAttribute("name") + " " + t.GetAttribute("page")));
-            Assert.Equal("1.1", Runs(toc, "/TableOfContent/Topic/Topic", t => t.GetAttribute("level")));
+            Assert.Equal("1.1|2.1.1", Runs(toc, "/TableOfContent/Topic/Topic", t => t.GetAttribute("level")));
+            Assert.Equal("1.1.1|1.1.2", Runs(toc, "/TableOfContent/Topic/Topic/Topic", t => t.GetAttribute("level")));
 
             foreach (string file in new[] { "Index.xml", "TOC.aspx.cs", "Header.aspx", "Header.aspx.cs", "Index.html", "main.html", "bck.jpg", "1.html", "1.1.html", "2.html" })
                 Assert.True(File.Exists(Path.Combine(folder, file)), file);

@@ -47,14 +47,14 @@ namespace HelpSystem
             wordApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
             object oMissing = System.Reflection.Missing.Value;
             object path = WordFilePath;
-            object ReadOnly = false;
-            object isVisible = true;
+            object readOnly = true;
+            object isVisible = false;
             // Word runs hidden; the document is activated after opening so selections work on it.
             wordApplication.Visible = false;
-            doc = wordApplication.Documents.Open(ref path, ref oMissing, ref isVisible, ref oMissing, ref oMissing, ref oMissing,
-                                            ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref ReadOnly,
+            doc = wordApplication.Documents.Open(ref path, ref oMissing, ref readOnly, ref oMissing, ref oMissing, ref oMissing,
+                                            ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref isVisible,
                                             ref oMissing, ref oMissing, ref oMissing, ref oMissing);
-            (doc as Microsoft.Office.Interop.Word._Document).Activate();
+            doc.Activate();
         }
         /// <summary>
         /// Floating shapes are converted to inline first, so the returned collection holds every
@@ -62,12 +62,10 @@ namespace HelpSystem
         /// </summary>
         public Microsoft.Office.Interop.Word.InlineShapes getInlineDocumentShape()
         {
-            foreach (Microsoft.Office.Interop.Word.Shape s in (doc as Microsoft.Office.Interop.Word._Document).Shapes)
+            foreach (Microsoft.Office.Interop.Word.Shape s in doc.Shapes)
                 s.ConvertToInlineShape();
 
-            Microsoft.Office.Interop.Word.InlineShapes Shapes = (doc as Microsoft.Office.Interop.Word._Document).InlineShapes;
-            Inshapes = Shapes;
-            return Shapes;
+            return Inshapes = doc.InlineShapes;
         }
 
         /// <summary>
@@ -75,7 +73,7 @@ namespace HelpSystem
         /// </summary>
         public Microsoft.Office.Interop.Word.Paragraphs getDocumentParagraphs()
         {
-            return DocParagraphs = (doc as Microsoft.Office.Interop.Word._Document).Paragraphs;
+            return DocParagraphs = doc.Paragraphs;
         }
 
 

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using HelpSystem;
 
 namespace HelpSystem
 {
@@ -10,9 +9,9 @@ namespace HelpSystem
     {
         private static string fileStr;
 
-        public static void setret(string e)
+        public static void SetFileString(string fileString)
         {
-            fileStr = e;
+            fileStr = fileString;
         }
 
         public static string GetFileString()

@@ -11,14 +11,11 @@ namespace HelpSystem
 
 	public sealed class HtmlConvertor
 	{
-		bool par;
 		string fileName;
 		string TopicName;
 		string CssFileName;
 		string htmlStr;
-		string topic;
-		bool opend;
-		int ImageIndexz;
+		bool listOpen;
 		string PathFiles;
 
 		public string FileDocumentPath
@@ -52,7 +49,7 @@ namespace HelpSystem
 			if(CssFileName!=null)
 			{
 				string newCssFilePath=CssFileName+".css";
-				Cssref="<link href=\""+newCssFilePath+"\" rel=\""+"stylesheet"+"\" type=\"text/css\">";
+				Cssref="<link href=\""+newCssFilePath+"\" rel=\"stylesheet\" type=\"text/css\">";
 			}
 			string charSetSpecification="<meta http-equiv=\"Content-Type\" content=\"text/html; charset=UTF-8\">";
 
@@ -62,9 +59,9 @@ namespace HelpSystem
 			docStart=docStart+"  <body> "+val;
 
 			docStart+="  </body></html>";
-			string filePathzz=FileDocumentPath+"\\"+level+".html";
+			string pagePath=FileDocumentPath+"\\"+level+".html";
 			string baseFull=Path.GetFullPath(FileDocumentPath+"\\");
-			string targetFull=Path.GetFullPath(filePathzz);
+			string targetFull=Path.GetFullPath(pagePath);
 			// Rejects a Level that resolves outside the document folder, for example one
 			// containing "..\", before any file is created.
 			if(!targetFull.StartsWith(baseFull,StringComparison.OrdinalIgnoreCase))
@@ -73,12 +70,12 @@ namespace HelpSystem
 			}
 			// CreateNew throws if the file already exists, so two topics with the same Level, or a
 			// second run into the same folder, stop the conversion.
-			FileStream myFilez = new FileStream(filePathzz,FileMode.CreateNew);
-			StreamWriter st = new StreamWriter(myFilez);
+			FileStream pageFile = new FileStream(pagePath,FileMode.CreateNew);
+			StreamWriter st = new StreamWriter(pageFile);
 
 			st.Write(docStart);
 			st.Close();
-			myFilez.Close();
+			pageFile.Close();
 		}
 
 		private string STag(string format)
@@ -131,29 +128,29 @@ namespace HelpSystem
 		{
 			// Every Text element must carry a Format attribute, even an empty one; otherwise this
 			// line throws.
-			string xx=tNode.Attributes["Format"].Value.ToString();
-			if(xx!="")
+			string format=tNode.Attributes["Format"].Value;
+			if(format!="")
 			{
-				htmlStr+=STag(xx);
-				htmlStr=htmlStr+" "+WebUtility.HtmlEncode(tNode.InnerText.ToString());
-				htmlStr=htmlStr+""+ETag(xx);
+				htmlStr+=STag(format);
+				htmlStr=htmlStr+" "+WebUtility.HtmlEncode(tNode.InnerText);
+				htmlStr=htmlStr+ETag(format);
 			}
 			else
 			{
-				htmlStr=htmlStr+" "+WebUtility.HtmlEncode(tNode.InnerText.ToString());
+				htmlStr=htmlStr+" "+WebUtility.HtmlEncode(tNode.InnerText);
 			}
 		}
 
 		private void ListHtml(XmlNode fNode,XmlNode secondNode,bool isLast)
 		{
 			XmlNodeList childNodeList;
-			if(opend==false)
+			if(listOpen==false)
 			{
 				htmlStr+="<ul>";
-				opend=true;
+				listOpen=true;
 			}
 			// A list item followed by a non-list sibling, or the last child, closes the open list
-			// and every list nested under it, one per level, and clears opend so the next list
+			// and every list nested under it, one per level, and clears listOpen so the next list
 			// starts a new "<ul>".
 			if(secondNode.Name !="List" || isLast==true)
 			{
@@ -168,16 +165,16 @@ namespace HelpSystem
 				{
 					htmlStr+="</ul>";
 				}
-				opend=false;
+				listOpen=false;
 			}
 			else
 			{
-				string vlevel=fNode.Attributes["ListLevel"].Value.ToString();
-				string iLevel=secondNode.Attributes["ListLevel"].Value.ToString();
+				string levelText=fNode.Attributes["ListLevel"].Value;
+				string nextLevelText=secondNode.Attributes["ListLevel"].Value;
 
 				// ListLevel must be a whole number within Int16 range, or the conversion throws.
-				int level=Convert.ToInt16(vlevel);
-				int slevel=Convert.ToInt16(iLevel);
+				int level=Convert.ToInt16(levelText);
+				int slevel=Convert.ToInt16(nextLevelText);
 
 				htmlStr+=" <li>";
 				if(fNode.HasChildNodes==true)
@@ -205,7 +202,7 @@ namespace HelpSystem
 				if(secondNode.Name !="List" || isLast==true)
 				{
 					htmlStr+="</ul>";
-					opend=false;
+					listOpen=false;
 				}
 			}
 		}
@@ -244,17 +241,16 @@ namespace HelpSystem
 
 		private void ImageNode(XmlNode iNode)
 		{
-			string xx=iNode.Attributes["src"].Value.ToString();
+			string src=iNode.Attributes["src"].Value;
 			// The image file name is built from src and read beside the page: src "3" gives Image3.jpeg.
-			htmlStr=htmlStr+"  <img src=\""+WebUtility.HtmlEncode("Image"+xx+".jpeg")+"\" />";
+			htmlStr=htmlStr+"  <img src=\""+WebUtility.HtmlEncode("Image"+src+".jpeg")+"\" />";
 			htmlStr+="<br>";
-			ImageIndexz++;
 		}
 
 		public void HtmlConvertorFunction()
 		{
 			// The export is always read from Document.xml inside FileDocumentPath.
-			string fPath=FileDocumentPath+"\\"+"Document.xml"; 
+			string fPath=FileDocumentPath+"\\Document.xml";
 			XmlDocument myDoc = new XmlDocument();
 			myDoc.Load(fPath);
 			XmlNodeList tNodeList = myDoc.GetElementsByTagName("Topic");
@@ -262,10 +258,9 @@ namespace HelpSystem
 			{
 				// List state is reset per topic so a list left open in one page does not affect
 				// the next.
-				opend=false;
-				ImageIndexz=0;
-				fileName=tNodeList[ww].Attributes["Level"].Value.ToString();
-				TopicName=tNodeList[ww].Attributes["Name"].Value.ToString();
+				listOpen=false;
+				fileName=tNodeList[ww].Attributes["Level"].Value;
+				TopicName=tNodeList[ww].Attributes["Name"].Value;
 				// Heading size follows the number of dot-separated parts in Level: "2" gives h1,
 				// "2.1" gives h2, and "2.1.4" or deeper gives h3.
 				string[] levelArray=fileName.Split('.');
@@ -294,7 +289,6 @@ namespace HelpSystem
 						if(childNodeList[z].Name=="Paragraph")
 						{
 							htmlStr+="<p>";
-							par=true;
 							if(childNodeList[z].HasChildNodes==true)
 							{
 								listNodes(childNodeList[z].ChildNodes);
@@ -323,8 +317,6 @@ namespace HelpSystem
 				}
 				hWriter(TopicName,fileName,htmlStr);
 				htmlStr="";
-				topic="";
-				ImageIndexz=0;
 			}
 		}
 	}

@@ -105,8 +105,7 @@ namespace HelpSystem
                 {
                     System.IO.Directory.CreateDirectory(getPath() + "\\HelpSystem");
                 }
-                // A doubled separator is tolerated by Windows paths.
-                string file = path + "\\\\HelpSystem";
+                string file = path + "\\HelpSystem";
                 if (!(File.Exists(file + "\\TableOfContent.xml")))
                 {
                     FileStream fs;
@@ -198,12 +197,12 @@ namespace HelpSystem
 
                     // Consumes body paragraphs until the next heading; i is advanced here, so the
                     // outer loop resumes at that heading.
-                    string nextStlyeName = p[i + 1].Style.NameLocal;
-                    while (!nextStlyeName.StartsWith("Heading "))
+                    string nextStyleName = p[i + 1].Style.NameLocal;
+                    while (!nextStyleName.StartsWith("Heading "))
                     {
                         i++;
 
-                        if (nextStlyeName == ("ImageStyle"))
+                        if (nextStyleName == ("ImageStyle"))
                         {
                             Writer.WriteStartElement("Image");
 
@@ -261,19 +260,19 @@ namespace HelpSystem
                         }
                         else
                         {
-                            Boolean check = false;
+                            Boolean paragraphOpen = false;
                             ws = p[i].Range.Words;
                             if (p[i].Range.Words.Count >= 1)
                             {
 
 
                                 // A Paragraph element is opened only when the first word is not in
-                                // a list, and closed at check below.
+                                // a list, and closed at the end of the paragraph.
                                 if (ws[1].FormattedText.ListFormat.ListType.ToString() == "wdListNoNumbering")
                                 {
                                     checkNode++;
                                     Writer.WriteStartElement("Paragraph");
-                                    check = true;
+                                    paragraphOpen = true;
                                 }
 
 
@@ -317,7 +316,7 @@ namespace HelpSystem
                                     else//list type
                                     {
 
-                                        check = false;
+                                        paragraphOpen = false;
 
 
                                         String listType = ws[j].FormattedText.ListFormat.ListType.ToString();
@@ -392,7 +391,7 @@ namespace HelpSystem
                                     }
                                 }
 
-                                if (check == true)
+                                if (paragraphOpen)
                                 {
                                     Writer.WriteEndElement();
                                     checkNode--;
@@ -408,7 +407,7 @@ namespace HelpSystem
                         // Stops at the end of the document instead of reading past the last
                         // paragraph.
                         if (i + 1 <= p.Count)
-                            nextStlyeName = p[i + 1].Style.NameLocal;
+                            nextStyleName = p[i + 1].Style.NameLocal;
                         else
                             break;
                     }
@@ -431,14 +430,12 @@ namespace HelpSystem
                 {
 
 
-                    Paragraph myParagraph = p[i];
                     string myNodeName = p[i].Style.NameLocal;
-                    string content = myParagraph.Range.Text;
+                    string content = p[i].Range.Text;
                     content = content.Trim();
-                    string nextNodeStyleName = p[i+1].Style.NameLocal;
 
                     // The TOC style number gives the entry depth, e.g. "TOC 2" gives "2".
-                    string bookMarkName = myNodeName.Substring(4);
+                    string depth = myNodeName.Substring(4);
 
                     // Entry text is split on tabs into number, title and page; an entry with no
                     // number has one tab and gets an empty number.
@@ -448,25 +445,25 @@ namespace HelpSystem
                     str[0] = str[0].TrimEnd('.');
 
 
-                    string nextBookMarkName = p[i + 1].Style.NameLocal;
-                    nextBookMarkName = nextBookMarkName.Trim();
-                    if (!(nextBookMarkName.StartsWith("TOC ")))
+                    string nextDepth = p[i + 1].Style.NameLocal;
+                    nextDepth = nextDepth.Trim();
+                    if (!(nextDepth.StartsWith("TOC ")))
                     {
                         // A non-TOC next paragraph counts as depth 0, which closes open entries
                         // below.
-                        nextBookMarkName = "0";
+                        nextDepth = "0";
                     }
                     else
                     {
-                        nextBookMarkName = nextBookMarkName.Substring(4);
-                        nextBookMarkName = nextBookMarkName.TrimEnd('.');
+                        nextDepth = nextDepth.Substring(4);
+                        nextDepth = nextDepth.TrimEnd('.');
                     }
 
                     if (p[i].Style.NameLocal.StartsWith("TOC "))
                     {
 
                         // Same depth: the entry is written closed.
-                        if (Convert.ToInt16(nextBookMarkName) - Convert.ToInt16(bookMarkName) == 0)
+                        if (Convert.ToInt16(nextDepth) - Convert.ToInt16(depth) == 0)
                         {
 
 
@@ -480,7 +477,7 @@ namespace HelpSystem
                         }
 
                         // Next entry deeper: the entry stays open and endElementNo counts it.
-                        if (Convert.ToInt16(nextBookMarkName) - Convert.ToInt16(bookMarkName) >= 1)
+                        if (Convert.ToInt16(nextDepth) - Convert.ToInt16(depth) >= 1)
                         {
                             tocWriter.WriteStartElement("Topic");
                             tocWriter.WriteAttributeString("level", str[0]);
@@ -491,7 +488,7 @@ namespace HelpSystem
 
                         // Shallower next entry: close one open parent per level stepped back, and
                         // all of them when returning to depth 1.
-                        if (Convert.ToInt16(nextBookMarkName) - Convert.ToInt16(bookMarkName) < 0)
+                        if (Convert.ToInt16(nextDepth) - Convert.ToInt16(depth) < 0)
                         {
 
                             tocWriter.WriteStartElement("Topic");
@@ -500,7 +497,7 @@ namespace HelpSystem
                             tocWriter.WriteAttributeString("page", str[2]);
                             tocWriter.WriteEndElement();
 
-                            int stepBack = Convert.ToInt16(bookMarkName) - Convert.ToInt16(nextBookMarkName);
+                            int stepBack = Convert.ToInt16(depth) - Convert.ToInt16(nextDepth);
                             while (endElementNo > 0 && stepBack > 0)
                             {
                                 tocWriter.WriteEndElement();
@@ -508,7 +505,7 @@ namespace HelpSystem
                                 stepBack = stepBack - 1;
 
                             }
-                            if (nextBookMarkName == "1")
+                            if (nextDepth == "1")
                             {
                                 while (endElementNo >= 1)
                                 {

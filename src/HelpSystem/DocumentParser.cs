@@ -426,7 +426,7 @@ namespace HelpSystem
 
 
                 // The TOC Heading style titles the table and is no entry.
-                else if (p[i].Style.NameLocal.StartsWith("TOC ") && p[i].Style.NameLocal != "TOC Heading")
+                else if (stylename.StartsWith("TOC ") && stylename != "TOC Heading")
                 {
 
 
